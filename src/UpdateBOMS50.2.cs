@@ -837,15 +837,14 @@ namespace GarreTor
                         sValACL = "";
                         // Rebuilds TPDACL rank by rank for ranks 1 to 43, reading each rank of the
                         // old value split on cStrings.sMSSSEPACL. Ranks beyond 43 in the old value
-                        // are dropped. A separator is written before a rank only once sValACL
-                        // already holds text, so empty ranks at the very start add nothing, while
-                        // empty ranks after the first text become empty fields. Example, writing
-                        // the separator as "·": an old value "A·B" gives "A·B", then sixteen empty
+                        // are dropped. A separator is written before every rank after the first,
+                        // so each old rank keeps its place, empty ones included. Example, writing
+                        // the separator as "·": an old value "·X" gives "·X", then sixteen empty
                         // fields for ranks 3 to 18, then "WD" at rank 19, then twenty-four empty
                         // fields, for 43 fields in all.
                         for (iRank = 1; iRank <= 43; iRank++)
                         {
-                            if (sValACL != "")
+                            if (iRank > 1)
                             {
                                 sValACL += cStrings.sMSSSEPACL.ToString();
                             }
@@ -906,7 +905,7 @@ namespace GarreTor
                         sValACL = "";
                         for (iRank = 1; iRank <= 43; iRank++)
                         {
-                            if (sValACL != "")
+                            if (iRank > 1)
                             {
                                 sValACL += cStrings.sMSSSEPACL.ToString();
                             }

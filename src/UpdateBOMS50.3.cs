@@ -121,8 +121,8 @@ namespace GarreTor
             bool bRes = false;
             string sqlComm = "";
             sErro = "";
-            // Holds the ERP code first and is then reused for the CFGImpostos value, so later
-            // checks see the tax setting, not the ERP code.
+            // Holds the ERP code first and is then reused for the CFGImpostos value, 0 when that
+            // row is missing, so later checks see the tax setting, not the ERP code.
             int ERPVezes = 0;
             DataTable Dt = null;
 
@@ -146,6 +146,7 @@ namespace GarreTor
                     if (sErro != "")
                         throw new Exception(sErro);
 
+                    ERPVezes = 0;
                     if (Dt.Rows.Count > 0)
                         ERPVezes = MSSDUtils.cConversions.sysStringToInt(Dt.Rows[0][0].ToString());
 

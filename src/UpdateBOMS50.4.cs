@@ -500,10 +500,10 @@ namespace GarreTor
                 }
 
                 // One row per terminal with a non-empty DASH_ODBC, joined with its DASH_USR and
-                // DASH_PWD values. The columns are server, user, password, and the terminal taken
-                // from the DASH_PWD join. Sorting by the first three keeps equal connections next
+                // DASH_PWD values. The columns are server, user, password, and the terminal of the
+                // DASH_ODBC row itself. Sorting by the first three keeps equal connections next
                 // to each other for the loop below.
-                sSQL = "SELECT TERVAL, USR, PWD, PWDTER FROM MSTER ";
+                sSQL = "SELECT TERVAL, USR, PWD, TERTER FROM MSTER ";
                 sSQL += "LEFT JOIN(SELECT TERVAL AS USR, TERTER AS USRTER FROM MSTER WHERE TERPAR = 'DASH_USR') USR ON TERTER = USRTER ";
                 sSQL += "LEFT JOIN(SELECT TERVAL AS PWD, TERTER AS PWDTER FROM MSTER WHERE TERPAR = 'DASH_PWD') TER ON TERTER = PWDTER ";
                 sSQL += "WHERE TERPAR = 'DASH_ODBC' AND TERVAL <> '' ORDER BY 1, 2, 3";

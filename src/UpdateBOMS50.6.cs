@@ -532,20 +532,19 @@ namespace GarreTor
                     if (sErro != "")
                         throw new Exception(sErro);
 
-                    // This index is built while OBJVND is still NULL in every row. SQL Server
-                    // treats NULLs as equal in a unique index, so rows that share OBJDTI, OBJDTF
-                    // and OBJTER already collide here. Once the index exists, the UPDATE below
-                    // fails if two such rows get the same OBJVND.
-                    sSql = "CREATE UNIQUE NONCLUSTERED INDEX OBJ1 ON dbo.MSOBJ(OBJVND,OBJDTI,OBJDTF,OBJTER) WITH( STATISTICS_NORECOMPUTE = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY]";
-                    Utils.BO_RunQryNoResult(sSql, Utils.BO_Database, ref sErro);
-                    if (sErro != "")
-                        throw new Exception(sErro);
-
                     // Within one UPDATE every right-hand side reads the row's old values, so
                     // OBJVND takes its piece of OBJACL before OBJACL is emptied in the same
                     // statement. Splitting this into two updates that clear OBJACL first would
                     // leave OBJVND with nothing from the old OBJACL.
                     sSql = "UPDATE MSOBJ SET OBJVND = dbo.ExtractString(OBJACL, 1, 7), OBJACL = ''";
+                    Utils.BO_RunQryNoResult(sSql, Utils.BO_Database, ref sErro);
+                    if (sErro != "")
+                        throw new Exception(sErro);
+
+                    // This index is built once OBJVND is filled, as in the SQLite branch: SQL
+                    // Server treats NULLs as equal in a unique index, so while OBJVND was NULL,
+                    // rows of two vendors that share OBJDTI, OBJDTF and OBJTER would collide.
+                    sSql = "CREATE UNIQUE NONCLUSTERED INDEX OBJ1 ON dbo.MSOBJ(OBJVND,OBJDTI,OBJDTF,OBJTER) WITH( STATISTICS_NORECOMPUTE = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY]";
                     Utils.BO_RunQryNoResult(sSql, Utils.BO_Database, ref sErro);
                     if (sErro != "")
                         throw new Exception(sErro);

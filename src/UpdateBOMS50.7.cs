@@ -450,7 +450,8 @@ namespace GarreTor
                 {
                     // A new terminal number closes the previous group. That group's list is
                     // written only when the previous terminal is above 0 and the list is not
-                    // empty, so nothing is written under terminal 0.
+                    // empty, so nothing is written under terminal 0. Each terminal's list then
+                    // starts empty.
                     if (iTer != cConversions.sysStringToInt(oRow["TPDTER"].ToString()))
                     {
                         if (iTer > 0 && sTypes != "")
@@ -481,10 +482,9 @@ namespace GarreTor
                                 Utils.BO_RunQryNoResult(sQuery, Utils.BO_Database, ref sErro);
                                 if (sErro != "") { throw new Exception(sErro); }
                             }
-
-                            sTypes = "";
                         }
 
+                        sTypes = "";
                         iTer = cConversions.sysStringToInt(oRow["TPDTER"].ToString());
                     }
 

@@ -78,8 +78,9 @@ namespace GarreTor
                             sErro = "Erro desconhecido";
                         ConvertUtils.Utils.pWriteLogError(sErro);
 
-                        // If the rollback reports an error, it goes to the outer catch and no
-                        // further steps run.
+                        // BO_Rollback keeps the release's own message in sErro (or puts its own
+                        // there when it fails), so that message goes to the outer catch and no
+                        // later release runs.
                         ConvertUtils.Utils.BO_Rollback(ConvertUtils.Utils.BO_Database, ref sErro);
                         if (sErro != "")
                             throw new Exception(sErro);
