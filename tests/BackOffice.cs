@@ -60,7 +60,7 @@ namespace GarreTor.Tests
         }
 
         /// <summary>
-        /// What the start does: IniPath, BackType from the INI, the back office opened, and its
+        /// What the start window does: IniPath, BackType from the INI, the back office opened, and its
         /// stored version read (0 when BOMSCFG is missing).
         /// </summary>
         public static int Start(string sFolder)
