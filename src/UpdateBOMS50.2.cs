@@ -697,9 +697,9 @@ namespace GarreTor
                     throw new Exception(sErro);
                 }
 
-                // KEYKEY alone is the primary key, so each keyword text can exist only once in the
-                // table, whatever KEYERP or KEYCAB it belongs to.
-                sSQL = "CREATE TABLE BOERPKEYWORDS(KEYERP VARCHAR(50), KEYCAB VARCHAR(100), KEYKEY VARCHAR(100), KEYDET VARCHAR(2000), PRIMARY KEY (KEYKEY ASC))";
+                // The key is the ERP list, the group and the keyword, so each group has its header
+                // row with an empty KEYKEY, and one keyword can be described for several ERPs.
+                sSQL = "CREATE TABLE BOERPKEYWORDS(KEYERP VARCHAR(50), KEYCAB VARCHAR(100), KEYKEY VARCHAR(100), KEYDET VARCHAR(2000), PRIMARY KEY (KEYERP, KEYCAB, KEYKEY ASC))";
                 Utils.BO_RunQryNoResult(sSQL, Utils.BO_Database, ref sErro);
                 if (sErro != "")
                 {
@@ -709,59 +709,251 @@ namespace GarreTor
                 // KEYERP holds a list of ERP codes, each ending in ';', such as 'ART;GCO;'. A row
                 // with an empty KEYKEY and KEYDET carries only the KEYCAB group name.
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Clientes','','')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Clientes','[CLIFACTFIL]',' - Factura a filiales')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Clientes','[CLIFILSEP]',' - Separador caso factura a filiais activo')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Clientes','[CLICONTPREF]',' - Nº de caracteres do prefixo de conta de cliente(para efeito da decomposição do campo CtaConta')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Clientes','[CLILENCONTPREF]',' - Nº de caracteres do prefixo de conta de cliente(para efeito da decomposição do campo CtaConta)')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Clientes','[CLILENCOD]',' - Nº de caracteres do código do cliente(para efeito da decomposição do campo CtaConta)')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('NXT;','Clientes','[CLINDIASGLOBAL]',' - Nº de dias de tolerância de atraso de pagamento global')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Clientes','[CLILENFILIAL]',' - Nº de caracteres do código da filial(para efeito da decomposição do campo CtaConta)')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
 
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Vendedores','','')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Vendedores','[VENDID]',' - Código do vendedor')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Vendedores','[VENDARMS]',' - Armazém de stock do vendedor')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Vendedores','[VENDLASTMONTHDASH]',' - Ultímo mês exportado referente às tabelas dos dashboards')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Vendedores','[VENDLASTYEARDASH]',' - Ultímo ano exportado referente às tabelas dos dashboards')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Vendedores','[VENDIDASSOCIATE]',' - Código do Vendedor e de todos os vendedores associados')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Vendedores','[VENDTECNICO]','- Código do técnico correspondente ao vendedor')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Vendedores','[USERID]','- Utilizador do ERP associado ao vendedor')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
 
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Artigos','','')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Artigos','[ARTEXT]',' - Exportar stocks')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Artigos','[ARTPREFDESC]',' - Preço de referência a ser utilizado para o cálculo do preço mínimo quando utiliza a tabela de descontos máximos')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Artigos','[ARTCONTADOR]',' - Se está configurado para trabalhar com contadores')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Artigos','[ARTCONTMARCA]',' - Marca que define se o artigo é do tipo contador')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Artigos','[ARTNIVFAM]',' - Código do nível de família a ser utilizado na exportação de famílias')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;GCO;','Artigos','[ARTNCHARFAM]',' - Comprimento do código da família')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Artigos','[USAQTDEMBUNID]',' - Para utilizar o valor do parametro (Usar quantidade por embalagem como unidade alternativa no MSS)')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Artigos','[USAUNIDLOGCBR]',' - Para utilizar o valor do parametro (Usar unidades logisticas como códigos de barras)')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;','Artigos','[UNIDLOGCBRNDIGIT]',' - Para utilizar o valor do parametro (nº de caracteres mínimo) na configuração de utilização de unidades logística como cód barras')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ETI;', 'Artigos', '[ARTNIVFAM]', ' - Código do nível de família a ser utilizado no filtro de artigos')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
 
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Controlo de registos alterados','','')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Controlo de registos alterados','[SYNDATA]',' - Data da última sincronização - Formato do MSS (AAAAMMDD)')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Controlo de registos alterados','[SYNDATADMA]',' - Data da última sincronização - Formato DD-MM-AAAA')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Controlo de registos alterados','[SYNDATAMDA]', ' - Data da última sincronização - Formato MM-DD-AAAA')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Controlo de registos alterados','[SYNDATAAMD]', ' - Data da última sincronização - Formato AAAA-MM-DD')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Controlo de registos alterados','[SYNDATAANO]', ' - Ano da última sincronização')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Controlo de registos alterados','[SYNDATAMES]', ' - Mês da última sincronização')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Controlo de registos alterados','[SYNDATADIA]', ' - Data da última sincronização')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Controlo de registos alterados','[SYNHORA]', ' - Hora da última sincronização - Formato do MSS (HHMMSS)')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;','Controlo de registos alterados','[SYNHORAHMS]', '- Hora da última sincronização - Formato HH:MM:SS')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
 
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('PHC;', 'Stored Procedures (ToPC)', '', '')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('PHC;', 'Stored Procedures (ToPC)', '[SPCALCDESC]', ' - Calcular o desconto sobre o preço unitário ou o total da linha do documento')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
 
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;NXT;GCO;', 'Dados Empresa', '', '')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;NXT;GCO;', 'Dados Empresa', '[IVAREGIME]', ' - Regime de IVA')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;', 'Dados Empresa', '[CODTABFORMPAG]', ' - Código da tabela de formas de pagamento a exportar')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('NXT;', 'Dados Empresa', '[MOEDA]', ' - Código da moeda configurada nos dados da empresa')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('NXT;GCO;', 'Dados Empresa', '[IVAINC]', ' - Se trabalha com preços com IVA incluído')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ETI;', 'Dados Empresa', '[IVAARTISENTO]', ' - Código de IVA quando o artigo é isento de IVA')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
 
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'Geral', '', '')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'Geral', '[DATAACTUAL]', ' - Valor da data actual no formato AAAAMMDD')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'Geral', '[YEAR]', ' - Ano actual')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 // sSQL is reused here to hold keyword description text, not a statement. Single
                 // quotes are doubled by Replace("'", "''") so the text survives inside the literal
                 // with its quotes intact. For example, ab'c is sent as ab''c and stored as ab'c.
@@ -771,16 +963,28 @@ namespace GarreTor
                 sSQL += "Ficando da seguinte forma o SQL: ";
                 sSQL += "{1..9}SELECT [SQLLOOP], Campo[SQLLOOP] FROM Tabela ";
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'Geral', '[SQLLOOP]', '" + sSQL.Replace("'", "''") + "')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 sSQL = " - Esta keyword devolve por cada iteracção do SQLLOOP um número sequêncial, por exemplo: ";
                 sSQL += "{10..15}SELECT [SQLLOOPRECNO], Campo[SQLLOOP] FROM Tabela ";
                 sSQL += "Iria devolver no primeiro campo valores de 1 a 6 para os campos Campo10 a Campo15 ";
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'Geral', '[SQLLOOPRECNO]', '" + sSQL.Replace("'", "''") + "')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 sSQL = "- Esta keyword é utilizada para calcular a percentagem de desconto com base em vários campos. ";
                 sSQL += "Por exemplo, temos um cliente com Desconto1, Desconto2 e Desconto3, no MSS o cliente só tem ";
                 sSQL += "1 campo de Desconto. Então utilizamos esta keyword para com base nos campos calcular uma ";
                 sSQL += "taxa a utilizar. Para o exemplo indicado teriamos de colocar no campo do mapeamento da seguinte forma: ";
                 sSQL += "´[CD:´+Desconto1+´+´+Desconto2+´+´+Desconto3+´]´ ";
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'Geral', '[CD:Desc1+Desc2...]', '" + sSQL.Replace("'", "''") + "')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 sSQL = "- Esta keyword é utilizada para extrair de uma string, um determinado valor baseado ";
                 sSQL += "num separador e qual a posição onde se encontra o valor a extrair. ";
                 sSQL += "Por exemplo, temos um campo que guarda vários valores separados pelo caracter TAB e ";
@@ -789,6 +993,10 @@ namespace GarreTor
                 sSQL += "O caracter tab tem um tratamento espcífico visto ser um caracter invisível, se o separador ";
                 sSQL += "for por exemplo o pipe basta colocar | ou outro caracter qualquer. ";
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'Geral', '[EXTSTR:Campo;Rank;Separador]', '" + sSQL.Replace("'", "''") + "')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 // This keyword applies only to rows whose KEYERP contains 'ART;'. The description
                 // text is doubled-quoted the same way as above before it is inserted.
                 sSQL = "Para obter a partir do doctipo qual o tipo de documento de conta corrente no Artsoft que vai preencher o tipo ";
@@ -798,7 +1006,15 @@ namespace GarreTor
                 sSQL += "´[GETDPNTPD:´+CONVERT(DocTipo, SQL_VARCHAR)+´]´  ";
                 sSQL += "Para a série a Keyword é [GETDPNSER:Campo] ";
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;', 'Geral', '[GETDPNTPD:Campo]', '" + sSQL.Replace("'", "''") + "')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'Geral', '[SEPACL]', 'Separador de campos para a coluna ACL das tabelas. Este campo pode ter vários valores separados pelo ASCII 7.')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 // The offset ranges listed here are description text only; the code does not use
                 // them.
                 sSQL = "Para obter a série correspondente ao DocTipo do documento. ";
@@ -809,7 +1025,15 @@ namespace GarreTor
                 sSQL += "8193..9191 - Encomendas fornecedores ";
                 sSQL += "10241..11239 - Encomendas clientes ";
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ART;', 'Geral', '[GETDOCSTR:Campo]', '" + sSQL.Replace("'", "''") + "')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'Geral', '[TERMINALSYNC]', 'Terminal que está a sincronizar')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                {
+                    throw new Exception(sErro);
+                }
 
                 // These working values are shared by both ACL passes below and are reset between
                 // the passes.

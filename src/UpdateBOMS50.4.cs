@@ -513,6 +513,9 @@ namespace GarreTor
                     throw new System.Exception(sErro);
                 }
                 sServerBO = "";
+                // The dashboard and online request profiles below name an ODBC source and no
+                // database, whatever an earlier profile held.
+                sDBNameBO = "";
                 if (oRes != null && oRes.Rows.Count > 0)
                 {
                     string sLastKeys = "";
@@ -628,7 +631,8 @@ namespace GarreTor
                 // Atualiza Tabelas der ERP
                 int nLastTerm = 0;
                 // Filters are written for every number from 1 to the highest terminal in MSTER,
-                // including numbers that have no rows of their own.
+                // including numbers that have no rows of their own, and none when MSTER has no
+                // terminal.
                 oRes = ConvertUtils.Utils.BO_RunQryWithResult(ConvertUtils.Utils.BO_Database, "SELECT MAX(CAST(TERTER AS INT)) FROM MSTER", ref sErro);
                 if (sErro != "")
                 {
@@ -659,7 +663,10 @@ namespace GarreTor
                     sSQL += "('FCAT" + nFCAT.ToString("D3") + ".001.S1', 'SELECT SFMSFM, SFMDSC FROM MSSFM WHERE SFMFAM = ''[FCAT01]''', '', '', " + i.ToString() + ", '', '', '2', ''),";
                     sSQL += "('FCAT" + nFCAT.ToString("D3") + ".001.S2', 'ARTSFM = ''[FCAT02]''', '', '', " + i.ToString() + ", '', '', '2', '')";
                 }
-                ConvertUtils.Utils.BO_RunQryNoResult(sSQL, ConvertUtils.Utils.BO_Database, ref sErro);
+                if (nLastTerm > 0)
+                {
+                    ConvertUtils.Utils.BO_RunQryNoResult(sSQL, ConvertUtils.Utils.BO_Database, ref sErro);
+                }
                 if (sErro != "")
                 {
                     throw new System.Exception(sErro);
@@ -673,7 +680,7 @@ namespace GarreTor
                 {
                     throw new System.Exception(sErro);
                 }
-                if (oRes != null && oRes.Rows.Count > 0)
+                if (oRes != null && oRes.Rows.Count > 0 && nLastTerm > 0)
                 {
                     foreach (System.Data.DataRow dtbRow in oRes.Rows)
                     {

@@ -40,9 +40,12 @@ namespace GarreTor
 
                 // atualiza tabela chaves
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'MYMSS', '[MYMSSCLI]', ' - Código do cliente configurado na ficha do cliente')", Utils.BO_Database, ref sErro);
-                // Neither keyword insert is followed by an error check, so the method does not
-                // stop on these two statements.
+                if (sErro != "")
+                    throw new Exception(sErro);
+
                 Utils.BO_RunQryNoResult("INSERT INTO BOERPKEYWORDS(KEYERP, KEYCAB, KEYKEY, KEYDET) VALUES('ALL;', 'MYMSS', '[MYMSSLCE]', ' - Código do local de entrega configurado na ficha do cliente')", Utils.BO_Database, ref sErro);
+                if (sErro != "")
+                    throw new Exception(sErro);
 
                 // postos atendimento
                 Utils.BO_RunQryNoResult("CREATE TABLE BOMYMPNA (PNASTP VARCHAR(60), PNACLI VARCHAR(60), PNALCE VARCHAR(40), PNATIT VARCHAR(200), PNATXT VARCHAR(500), PNACMD INT," +

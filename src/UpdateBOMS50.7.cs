@@ -12,7 +12,8 @@ namespace GarreTor
         /// <summary>
         /// Runs three passes over the columns. The first widens int and smallint to BIGINT except
         /// names ending in TER. The second narrows bigint columns ending in TER to INT. The third
-        /// turns ntext into VARCHAR(MAX). Each pass drops, alters and then recreates the indexes.
+        /// turns ntext into VARCHAR(MAX). Each pass drops, alters and then recreates the indexes,
+        /// and each altered column keeps its NULL or NOT NULL.
         /// </summary>
         public static Boolean Release7_NormalizeIntFields()
         {
@@ -72,7 +73,7 @@ namespace GarreTor
                             if (sErro != "") { throw new Exception(sErro + " - " + sQuery); }
                         }
 
-                        Utils.BO_RunQryNoResult("ALTER TABLE " + sTable + " ALTER COLUMN " + sField + " BIGINT", Utils.BO_Database, ref sErro);
+                        Utils.BO_RunQryNoResult("ALTER TABLE " + sTable + " ALTER COLUMN " + sField + " BIGINT" + (iNullable == 1 ? " NULL" : " NOT NULL"), Utils.BO_Database, ref sErro);
                         if (sErro != "") { throw new Exception(sErro); }
 
                         foreach (System.Data.DataRow oInnerRow in oIndexTable.Rows)
@@ -125,7 +126,7 @@ namespace GarreTor
                         // This pass runs in the opposite direction to the first: bigint becomes
                         // INT. A stored value outside -2147483648 to 2147483647 makes the ALTER
                         // fail and ends the method.
-                        Utils.BO_RunQryNoResult("ALTER TABLE " + sTable + " ALTER COLUMN " + sField + " INT", Utils.BO_Database, ref sErro);
+                        Utils.BO_RunQryNoResult("ALTER TABLE " + sTable + " ALTER COLUMN " + sField + " INT" + (iNullable == 1 ? " NULL" : " NOT NULL"), Utils.BO_Database, ref sErro);
                         if (sErro != "") { throw new Exception(sErro); }
 
                         foreach (System.Data.DataRow oInnerRow in oIndexTable.Rows)
@@ -175,7 +176,7 @@ namespace GarreTor
 
                         // VARCHAR(MAX) is non-Unicode and follows the column collation's code
                         // page, whereas ntext stored Unicode.
-                        Utils.BO_RunQryNoResult("ALTER TABLE " + sTable + " ALTER COLUMN " + sField + " VARCHAR(MAX)", Utils.BO_Database, ref sErro);
+                        Utils.BO_RunQryNoResult("ALTER TABLE " + sTable + " ALTER COLUMN " + sField + " VARCHAR(MAX)" + (iNullable == 1 ? " NULL" : " NOT NULL"), Utils.BO_Database, ref sErro);
                         if (sErro != "") { throw new Exception(sErro); }
 
                         foreach (System.Data.DataRow oInnerRow in oIndexTable.Rows)

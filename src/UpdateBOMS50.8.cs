@@ -65,6 +65,7 @@ namespace GarreTor
                     // The user name goes through sysQuotedStr to become an SQL string literal.
                     sqlStr = "SELECT USRACL FROM MSUSR WHERE USRUSR = " + MSSDUtils.cStrings.sysQuotedStr(row[0].ToString());
                     DataTable tbu = ConvertUtils.Utils.BO_RunQryWithResult(ConvertUtils.Utils.BO_Database, sqlStr, ref sErro);
+                    if (sErro != "") { throw new Exception(sErro); }
                     // Users with no row in MSUSR are skipped.
                     if ((tbu != null) && (tbu.Rows.Count > 0) ) {
                         sAcl = tbu.Rows[0][0].ToString();

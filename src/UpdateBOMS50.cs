@@ -89,6 +89,8 @@ namespace GarreTor
             }
             catch (Exception ex)
             {
+                // A release, its commit or its transaction failed: the upgrade stops unfinished.
+                bResult = false;
                 sErro= ex.Message;
                 if (sErro == "")
                     sErro = "Erro desconhecido a atualizar a base de dados do backoffice";

@@ -155,12 +155,13 @@ namespace ConvertUtils
             try
             {
                 oTransaction.Commit();
+                oTransaction = null;
             }
             catch (Exception ex)
             {
+                // The transaction stays for the rollback that follows.
                 sErro = ex.Message;
             }
-            oTransaction = null;
         }
 
         public static void BO_Rollback(DbConnection oDB, ref string sErro)

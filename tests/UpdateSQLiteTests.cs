@@ -25,6 +25,9 @@ namespace GarreTor.Tests
             Assert.Equal(new[] { "", "X", "Y" }, aACL[0..3]);
             Assert.Equal("WD", aACL[18]);
             Assert.Equal("OR", Value("SELECT TPDTSF FROM MSTPD WHERE TPDCOD = 'ORC'"));
+            // Every keyword row of Release1 and Release6: the group headers, and one keyword for
+            // two ERPs.
+            Assert.Equal("58", Value("SELECT COUNT(*) FROM BOERPKEYWORDS"));
             // Release5: profiles, the dashboard profile of terminal 1 (which has no DASH_PWD), the
             // catalogue filters for terminals 1 and 2, the online request profile, the user keys.
             Assert.Equal("3", Value("SELECT DBPTIP FROM MSDBP WHERE DBPNUM = 1"));
@@ -54,7 +57,7 @@ namespace GarreTor.Tests
             string sErro = "";
             string sFolder = Create();
             Assert.True(UpdateBOMS50.Update(ref sErro, Start(sFolder), 3), sErro);
-            string sSQL = "INSERT INTO BOERPDriverConfigs VALUES ('CFGERPCode', '9');" + sImpostos +
+            string sSQL = "INSERT INTO BOERPDriverConfigs VALUES ('CFGERPCode', '9'), ('CFGToPDADBName', 'ERPDB');" + sImpostos +
                 "INSERT INTO BOERPMSUSR (USRUSR, USRTecnico) VALUES ('ana', 'T7');";
             Run(sSQL);
 
@@ -64,6 +67,9 @@ namespace GarreTor.Tests
             Assert.Equal("9", Value("SELECT CFGVAL FROM BOMSCFG WHERE CFGPAR = 'DATABASEVERSION'"));
             // Release4 inserts the setting that CFGImpostos names, none without that row.
             Assert.Equal(sInserted, Value("SELECT CFGParameter FROM BOERPDriverConfigs WHERE CFGParameter LIKE 'CFGPriTipoImp%'"));
+            // Release5: the ERP's database name stays in its own profile, not in the dashboard or
+            // online request ones.
+            Assert.Equal("2", Value("SELECT group_concat(DBPNUM) FROM MSDBP WHERE DBPDBN <> ''"));
             // Release9: the technician code in ACL field 17.
             Assert.Equal("T7", Fields("SELECT USRACL FROM MSUSR WHERE USRUSR = 'ana'")[16]);
         }
@@ -80,6 +86,32 @@ namespace GarreTor.Tests
             Assert.Equal("4", Value("SELECT CFGVAL FROM BOMSCFG WHERE CFGPAR = 'DATABASEVERSION'"));
             // Release5 created MSDBP before it failed; Release6 would create MSTEM.
             Assert.Equal("0", Value("SELECT COUNT(*) FROM sqlite_master WHERE name IN ('MSDBP', 'MSTEM')"));
+        }
+
+        [Fact]
+        public void ABackOfficeWithNoTerminalsIsUpgraded()
+        {
+            string sErro = "";
+            Assert.True(UpdateBOMS50.Update(ref sErro, Start(Create(sExtraSQL: "DELETE FROM MSTER;")), 9), sErro);
+            Assert.Equal("9", Value("SELECT CFGVAL FROM BOMSCFG WHERE CFGPAR = 'DATABASEVERSION'"));
+        }
+
+        [Fact]
+        public void AFailedBeginOrCommitFailsTheUpgradeAndRollsBack()
+        {
+            string sErro = "";
+            Start(Create());
+            ConvertUtils.Utils.BO_Database.Close();
+            Assert.False(UpdateBOMS50.Update(ref sErro, 0, 9));
+            Assert.NotEqual("", sErro);
+
+            // Release1 changes the MSTER value that a deferred foreign key points at, so its
+            // commit fails.
+            int iVersion = Start(Create(sExtraSQL: "CREATE UNIQUE INDEX TERVAL1 ON MSTER (TERVAL); CREATE TABLE MSREF (REFVAL REFERENCES MSTER (TERVAL) DEFERRABLE INITIALLY DEFERRED); INSERT INTO MSREF VALUES ('S');"));
+            Run("PRAGMA foreign_keys = ON");
+            Assert.False(UpdateBOMS50.Update(ref sErro, iVersion, 9));
+            Assert.Contains("FOREIGN KEY", sErro);
+            Assert.Equal("0", Value("SELECT COUNT(*) FROM sqlite_master WHERE name = 'BOMSCFG'"));
         }
 
         [Fact]
