@@ -123,7 +123,7 @@ namespace GarreTor
             sErro = "";
             // Holds the ERP code first and is then reused for the CFGImpostos value, 0 when that
             // row is missing, so later checks see the tax setting, not the ERP code.
-            int ERPVezes = 0;
+            int iConfigValue = 0;
             DataTable Dt = null;
 
             try
@@ -137,8 +137,8 @@ namespace GarreTor
                 // With no config row the value stays 0, so the ERP-specific branch is skipped and
                 // only the version is recorded.
                 if (Dt.Rows.Count > 0)
-                    ERPVezes = MSSDUtils.cConversions.sysStringToInt(Dt.Rows[0][0].ToString());
-                if (ERPVezes == 9)
+                    iConfigValue = MSSDUtils.cConversions.sysStringToInt(Dt.Rows[0][0].ToString());
+                if (iConfigValue == 9)
                 {
                     //Obtem valor campo Imposto
                     sqlComm = "SELECT CFGValue FROM BOERPDriverConfigs WHERE CFGParameter = 'CFGImpostos'";
@@ -146,18 +146,18 @@ namespace GarreTor
                     if (sErro != "")
                         throw new Exception(sErro);
 
-                    ERPVezes = 0;
+                    iConfigValue = 0;
                     if (Dt.Rows.Count > 0)
-                        ERPVezes = MSSDUtils.cConversions.sysStringToInt(Dt.Rows[0][0].ToString());
+                        iConfigValue = MSSDUtils.cConversions.sysStringToInt(Dt.Rows[0][0].ToString());
 
                     //Se 0 Iva Incluído anterior => Valor por defeito do novo Campo já preenchido a 1
-                    if (ERPVezes > 0)
+                    if (iConfigValue > 0)
                     {
                         //Insere Valor
                         sqlComm = "INSERT INTO BOERPDriverConfigs(CFGParameter,CFGValue)";
 
                         // 1 = Por defeito na venda (pode ser alterado no documento), 2 = Por Item
-                        switch (ERPVezes)
+                        switch (iConfigValue)
                         {
                             // The tax setting picks which parameter is inserted, and each gets 2,
                             // meaning per item. For example, CFGImpostos = 2 inserts

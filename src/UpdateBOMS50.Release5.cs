@@ -17,9 +17,9 @@ namespace GarreTor
             DataTable oRes = null;
             sErro = "";
             string sDBSCon = "";
-            int nLastTer = 0;
+            int nRoutingProfile = 0;
             // These locals are reused for every profile built below.
-            string sDBType, sDBTypePanel, sServerBO, sServerPortBO, sDBNameBO, sUserBO, sPasswordBO, sConString;
+            string sDBType, sDBTypePanel, sServerBO, sDBNameBO, sUserBO, sPasswordBO, sConString;
 
             try
             {
@@ -183,7 +183,6 @@ namespace GarreTor
                 sDBType = MSSDUtils.cIniFile.sysIniReadValue(ConvertUtils.Utils.IniPath + "\\" + "MSSBO.INI", "Config", "DB_Type");
                 sDBTypePanel = "";
                 sServerBO = "";
-                sServerPortBO = "";
                 sDBNameBO = "";
                 sUserBO = "";
                 sPasswordBO = "";
@@ -222,7 +221,7 @@ namespace GarreTor
                 // Profile 1 is always inserted, with empty port and ACL and DBPST3 set to 'S'.
                 sSQL = "INSERT INTO MSDBP(DBPNUM, DBPDSC, DBPTIP, DBPSTP, DBPSRV, DBPPRT, DBPDBN, DBPUSR, DBPPWD, DBPCON, DBPACL, DBPST3) ";
                 sSQL += "VALUES(1,'Backoffice', " + MSSDUtils.cStrings.sysQuotedStr(sDBType) + ", " + MSSDUtils.cStrings.sysQuotedStr(sDBTypePanel) + ",";
-                sSQL += "" + MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
+                sSQL += MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
                 sSQL += MSSDUtils.cStrings.sysQuotedStr(sPasswordBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sConString) + ", '', 'S')";
                 ConvertUtils.Utils.BO_RunQryNoResult(sSQL, ConvertUtils.Utils.BO_Database, ref sErro);
                 if (sErro != "")
@@ -293,7 +292,7 @@ namespace GarreTor
 
                 sSQL = "INSERT INTO MSDBP(DBPNUM, DBPDSC, DBPTIP, DBPSTP, DBPSRV, DBPPRT, DBPDBN, DBPUSR, DBPPWD, DBPCON, DBPACL, DBPST3) ";
                 sSQL += "VALUES(2,'ERP', " + MSSDUtils.cStrings.sysQuotedStr(sDBType) + ", " + MSSDUtils.cStrings.sysQuotedStr(sDBTypePanel) + ",";
-                sSQL += "" + MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
+                sSQL += MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
                 sSQL += MSSDUtils.cStrings.sysQuotedStr(sPasswordBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sConString) + ", '', 'S')";
                 ConvertUtils.Utils.BO_RunQryNoResult(sSQL, ConvertUtils.Utils.BO_Database, ref sErro);
                 if (sErro != "")
@@ -389,7 +388,7 @@ namespace GarreTor
                     
                     sSQL = "INSERT INTO MSDBP(DBPNUM, DBPDSC, DBPTIP, DBPSTP, DBPSRV, DBPPRT, DBPDBN, DBPUSR, DBPPWD, DBPCON, DBPACL, DBPST3) ";
                     sSQL += "VALUES(3,'BD Standard', " + MSSDUtils.cStrings.sysQuotedStr(sDBType) + ", " + MSSDUtils.cStrings.sysQuotedStr(sDBTypePanel) + ",";
-                    sSQL += "" + MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
+                    sSQL += MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
                     sSQL += MSSDUtils.cStrings.sysQuotedStr(sPasswordBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sConString) + ", '', 'S')";
                     ConvertUtils.Utils.BO_RunQryNoResult(sSQL, ConvertUtils.Utils.BO_Database, ref sErro);
                     if (sErro != "")
@@ -471,23 +470,22 @@ namespace GarreTor
 
                         sSQL = "INSERT INTO MSDBP(DBPNUM, DBPDSC, DBPTIP, DBPSTP, DBPSRV, DBPPRT, DBPDBN, DBPUSR, DBPPWD, DBPCON, DBPACL, DBPST3) ";
                         sSQL += "VALUES(" + nDBProfileRouting.ToString() + ",'Rotas', " + MSSDUtils.cStrings.sysQuotedStr(sDBType) + ", " + MSSDUtils.cStrings.sysQuotedStr(sDBTypePanel) + ",";
-                        sSQL += "" + MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
+                        sSQL += MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
                         sSQL += MSSDUtils.cStrings.sysQuotedStr(sPasswordBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sConString) + ", '', 'S')";
                         ConvertUtils.Utils.BO_RunQryNoResult(sSQL, ConvertUtils.Utils.BO_Database, ref sErro);
                         if (sErro != "")
                         {
                             throw new System.Exception(sErro);
                         }
-                        // nLastTer holds a profile number here, not a terminal.
-                        nLastTer = nDBProfileRouting;
+                        nRoutingProfile = nDBProfileRouting;
                     }
                     else
                     {
-                        nLastTer = 2;
+                        nRoutingProfile = 2;
                     }
                     // The 'Use' row stays. The new 'DBProfile' row stores the profile number as
                     // text, and the old ODBC, USER and PASS rows are removed.
-                    ConvertUtils.Utils.BO_RunQryNoResult("INSERT INTO BOMSCFG(CFGGRP, CFGPAR, CFGVAL) VALUES ('Routes_ODBC', 'DBProfile', " + MSSDUtils.cStrings.sysQuotedStr(nLastTer.ToString()) + ")", ConvertUtils.Utils.BO_Database, ref sErro);
+                    ConvertUtils.Utils.BO_RunQryNoResult("INSERT INTO BOMSCFG(CFGGRP, CFGPAR, CFGVAL) VALUES ('Routes_ODBC', 'DBProfile', " + MSSDUtils.cStrings.sysQuotedStr(nRoutingProfile.ToString()) + ")", ConvertUtils.Utils.BO_Database, ref sErro);
                     if (sErro != "")
                     {
                         throw new System.Exception(sErro);
@@ -543,7 +541,7 @@ namespace GarreTor
                             nDBProfileRouting += 1;
                             sSQL = "INSERT INTO MSDBP(DBPNUM, DBPDSC, DBPTIP, DBPSTP, DBPSRV, DBPPRT, DBPDBN, DBPUSR, DBPPWD, DBPCON, DBPACL, DBPST3) ";
                             sSQL += "VALUES(" + nDBProfileRouting.ToString() + ",'Dashboards " + nDashCount.ToString() + "', " + MSSDUtils.cStrings.sysQuotedStr(sDBType) + ", " + MSSDUtils.cStrings.sysQuotedStr(sDBTypePanel) + ",";
-                            sSQL += "" + MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
+                            sSQL += MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
                             sSQL += MSSDUtils.cStrings.sysQuotedStr(sPasswordBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sConString) + ", '', 'S')";
                             ConvertUtils.Utils.BO_RunQryNoResult(sSQL, ConvertUtils.Utils.BO_Database, ref sErro);
                             if (sErro != "")
@@ -582,7 +580,7 @@ namespace GarreTor
                 }
                 sServerBO = "";
                 string sCodOLR = "";
-                string sACLOLR = "";
+                string sACL = "";
                 if (oRes != null && oRes.Rows.Count > 0)
                 {
                     string sLastKeys = "";
@@ -596,7 +594,7 @@ namespace GarreTor
                         sServerBO = dtbRow[1].ToString();
                         sUserBO = dtbRow[2].ToString();
                         sPasswordBO = dtbRow[3].ToString();
-                        sACLOLR = dtbRow[4].ToString();
+                        sACL = dtbRow[4].ToString();
                         sConString = "";
 
                         if (sLastKeys != sServerBO + ";" + sUserBO + ";" + sPasswordBO)
@@ -604,7 +602,7 @@ namespace GarreTor
                             nDBProfileRouting += 1;
                             sSQL = "INSERT INTO MSDBP(DBPNUM, DBPDSC, DBPTIP, DBPSTP, DBPSRV, DBPPRT, DBPDBN, DBPUSR, DBPPWD, DBPCON, DBPACL, DBPST3) ";
                             sSQL += "VALUES(" + nDBProfileRouting.ToString() + ",'Online Request " + nDashCount.ToString() + "', " + MSSDUtils.cStrings.sysQuotedStr(sDBType) + ", " + MSSDUtils.cStrings.sysQuotedStr(sDBTypePanel) + ",";
-                            sSQL += "" + MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
+                            sSQL += MSSDUtils.cStrings.sysQuotedStr(sServerBO) + ", '', " + MSSDUtils.cStrings.sysQuotedStr(sDBNameBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sUserBO) + ", ";
                             sSQL += MSSDUtils.cStrings.sysQuotedStr(sPasswordBO) + ", " + MSSDUtils.cStrings.sysQuotedStr(sConString) + ", '', 'S')";
                             ConvertUtils.Utils.BO_RunQryNoResult(sSQL, ConvertUtils.Utils.BO_Database, ref sErro);
                             if (sErro != "")
@@ -616,8 +614,8 @@ namespace GarreTor
 
                         // ACL field 1, split by sMSSSEPACL, now holds the profile number. The old
                         // connection columns are cleared in the same update.
-                        sACLOLR =  MSSDUtils.cStrings.sysSetString(sACLOLR, 1, MSSDUtils.cStrings.sMSSSEPACL.ToString(), nDBProfileRouting.ToString());
-                        sSQL = "UPDATE MSOLR SET OLRODB = '', OLRUSR = '', OLRPWD = '', OLRACL = " + MSSDUtils.cStrings.sysQuotedStr(sACLOLR) + " WHERE OLRCOD = " + MSSDUtils.cStrings.sysQuotedStr(sCodOLR);
+                        sACL =  MSSDUtils.cStrings.sysSetString(sACL, 1, MSSDUtils.cStrings.sMSSSEPACL.ToString(), nDBProfileRouting.ToString());
+                        sSQL = "UPDATE MSOLR SET OLRODB = '', OLRUSR = '', OLRPWD = '', OLRACL = " + MSSDUtils.cStrings.sysQuotedStr(sACL) + " WHERE OLRCOD = " + MSSDUtils.cStrings.sysQuotedStr(sCodOLR);
 
                         ConvertUtils.Utils.BO_RunQryNoResult(sSQL, ConvertUtils.Utils.BO_Database, ref sErro);
                         if (sErro != "")
@@ -717,8 +715,7 @@ namespace GarreTor
                     string sKeyPROt = null, sKeyPRO = null;
                     foreach (System.Data.DataRow dtbRow in oRes.Rows)
                     {
-                        // sACLOLR now holds the user's ACL.
-                        sACLOLR = dtbRow["USRACL"].ToString();
+                        sACL = dtbRow["USRACL"].ToString();
 
                         if (!MSSDUtils.cEncryption.Encrypt_GenerateUserKeyPair(ref sKeyPU, ref sKeyPROt, ref sErro))
                         {
@@ -733,10 +730,10 @@ namespace GarreTor
                         // sKeyPU. Field 6 stores sKeyPROt as generated. Each user gets a new pair.
                         sKeyPU = "MIGRATIONV50:" + sKeyPRO;
 
-                        sACLOLR = MSSDUtils.cStrings.sysSetString(sACLOLR, 6, MSSDUtils.cStrings.sMSSSEPACL.ToString(), sKeyPROt);
-                        sACLOLR = MSSDUtils.cStrings.sysSetString(sACLOLR, 7, MSSDUtils.cStrings.sMSSSEPACL.ToString(), sKeyPU);
+                        sACL = MSSDUtils.cStrings.sysSetString(sACL, 6, MSSDUtils.cStrings.sMSSSEPACL.ToString(), sKeyPROt);
+                        sACL = MSSDUtils.cStrings.sysSetString(sACL, 7, MSSDUtils.cStrings.sMSSSEPACL.ToString(), sKeyPU);
                         // Rows are matched by USRUSR.
-                        sSQL = "UPDATE MSUSR SET USRACL = " + MSSDUtils.cStrings.sysQuotedStr(sACLOLR) + " WHERE USRUSR = " + MSSDUtils.cStrings.sysQuotedStr(dtbRow["USRUSR"].ToString());
+                        sSQL = "UPDATE MSUSR SET USRACL = " + MSSDUtils.cStrings.sysQuotedStr(sACL) + " WHERE USRUSR = " + MSSDUtils.cStrings.sysQuotedStr(dtbRow["USRUSR"].ToString());
                         ConvertUtils.Utils.BO_RunQryNoResult(sSQL, ConvertUtils.Utils.BO_Database, ref sErro);
                         if (sErro != "")
                         {

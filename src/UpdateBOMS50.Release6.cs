@@ -11,7 +11,7 @@ namespace GarreTor
         *******************************************************************/
         private static Boolean Release6(ref String sErro)
         {
-            Boolean hRes = false;
+            Boolean bRes = false;
             // Cleared so a successful run returns an empty error.
             sErro = "";
 
@@ -77,7 +77,7 @@ namespace GarreTor
                 if (sErro != "")
                     throw new Exception(sErro);
 
-                hRes = true;
+                bRes = true;
             }
             catch (Exception e)
             {
@@ -89,7 +89,7 @@ namespace GarreTor
                 Utils.pWriteLogError(sErro);
             }
 
-            return hRes;
+            return bRes;
         }
 
     }

@@ -58,10 +58,10 @@ namespace GarreTor
                 sqlStr = "SELECT USRUSR, USRTecnico FROM BOERPMSUSR WHERE USRTecnico <> '' ORDER BY USRUSR";
                 DataTable tb = ConvertUtils.Utils.BO_RunQryWithResult(ConvertUtils.Utils.BO_Database, sqlStr, ref sErro);
                 if (sErro != "") { throw new Exception(sErro); }
-                string sUsr, sAcl;
+                string sTecnico, sAcl;
                 foreach(DataRow row in tb.Select()) {
                     // Column 1 is USRTecnico; column 0 is USRUSR, the key used in MSUSR.
-                    sUsr = row[1].ToString();
+                    sTecnico = row[1].ToString();
                     // The user name goes through sysQuotedStr to become an SQL string literal.
                     sqlStr = "SELECT USRACL FROM MSUSR WHERE USRUSR = " + MSSDUtils.cStrings.sysQuotedStr(row[0].ToString());
                     DataTable tbu = ConvertUtils.Utils.BO_RunQryWithResult(ConvertUtils.Utils.BO_Database, sqlStr, ref sErro);
@@ -71,7 +71,7 @@ namespace GarreTor
                         sAcl = tbu.Rows[0][0].ToString();
                         // Writes the technician code into field 17 of the ACL string, whose fields
                         // are separated by sMSSSEPACL.
-                        sAcl = MSSDUtils.cStrings.sysSetString(sAcl, 17, ConvertUtils.Utils.sMSSSEPACL.ToString(), sUsr);
+                        sAcl = MSSDUtils.cStrings.sysSetString(sAcl, 17, ConvertUtils.Utils.sMSSSEPACL.ToString(), sTecnico);
                         sqlStr = "UPDATE MSUSR SET USRACL = " + MSSDUtils.cStrings.sysQuotedStr(sAcl) + " WHERE USRUSR = " + MSSDUtils.cStrings.sysQuotedStr(row[0].ToString());
                         ConvertUtils.Utils.BO_RunQryNoResult(sqlStr, ConvertUtils.Utils.BO_Database, ref sErro);
                         if (sErro != "") { throw new Exception(sErro); }
