@@ -59,7 +59,7 @@ namespace GarreTor
                         // picked up.
                         if (!Utils.BaseBO_Database.ExecuteQuery("select name, sql from sqlite_master where type = 'index' and tbl_name = "
                             + cStrings.sysQuotedStr(sTable) + " and sql like " + cStrings.sysQuotedStr("%" + sField + "%"), ref oIndexTable))
-                        { throw new Exception(Utils.SQLiteDB.GetErrorMsg()); }
+                        { throw new Exception(Utils.BaseBO_Database.GetErrorMsg()); }
 
                         foreach (System.Data.DataRow oInnerRow in oIndexTable.Rows)
                         {
@@ -113,7 +113,7 @@ namespace GarreTor
                     {
                         if (!Utils.BaseBO_Database.ExecuteQuery("select name, sql from sqlite_master where type = 'index' and tbl_name = "
                             + cStrings.sysQuotedStr(sTable) + " and sql like " + cStrings.sysQuotedStr("%" + sField + "%"), ref oIndexTable))
-                        { throw new Exception(Utils.SQLiteDB.GetErrorMsg()); }
+                        { throw new Exception(Utils.BaseBO_Database.GetErrorMsg()); }
 
                         foreach (System.Data.DataRow oInnerRow in oIndexTable.Rows)
                         {
@@ -163,7 +163,7 @@ namespace GarreTor
                     {
                         if (!Utils.BaseBO_Database.ExecuteQuery("select name, sql from sqlite_master where type = 'index' and tbl_name = "
                             + cStrings.sysQuotedStr(sTable) + " and sql like " + cStrings.sysQuotedStr("%" + sField + "%"), ref oIndexTable))
-                        { throw new Exception(Utils.SQLiteDB.GetErrorMsg()); }
+                        { throw new Exception(Utils.BaseBO_Database.GetErrorMsg()); }
 
                         foreach (System.Data.DataRow oInnerRow in oIndexTable.Rows)
                         {

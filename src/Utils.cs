@@ -28,10 +28,6 @@ namespace ConvertUtils
 
         // The SQLite reference database whose index definitions are replayed on SQL Server.
         public static cSQLiteDrv BaseBO_Database = new cSQLiteDrv();
-        public static cSQLiteDrv SQLiteDB
-        {
-            get { return BaseBO_Database; }
-        }
 
         /// <summary>
         /// Opens BO_Database from MSSBO.INI as BackType says: "2" through the ODBC data source
